@@ -159,15 +159,22 @@ public class GameTests
         Move(snake, KeyCode.Space);
         Assert.Equal("1", Text("Score1Text"));
         Assert.Same(snake.Food, snake.GetComponent<AudioSource>().clip);
-        var food = Assert.Single(Named("food")).transform.position;
-        Assert.InRange(food.x, 1, Scenes.Width - 1);
-        Assert.InRange(food.y, 1, Scenes.Height - 1);
-        Assert.Single(Named("wall"));
         Assert.Empty(Named("tail"));
         Move(snake);
         Assert.Equal(OffBoard + Vector2.right, Assert.Single(Named("tail")).transform.position);
         Move(snake);
         Assert.Equal(OffBoard + Vector2.right + Vector2.right, Assert.Single(Named("tail")).transform.position);
+
+        for (int i = 0; i < 10; i++)
+        {
+            snake = StartGame(1, 1);
+            GameObject.Find("borderTop").transform.position = new Vector3(0, 3, 0);
+            GameObject.Find("borderRight").transform.position = new Vector3(4, 0, 0);
+            snake.transform.position = new Vector3(1, 1, 0);
+            Eat(snake);
+            Assert.Equal(new Vector3(2, 1, 0), Assert.Single(Named("wall")).transform.position);
+            Assert.Equal(snake.transform.position, Assert.Single(Named("food")).transform.position);
+        }
     }
 
     [Fact]

@@ -113,6 +113,11 @@ public class Snake : MonoBehaviour
         {
             int x = (int)Random.Range(borderLeft.position.x + 1, borderRight.position.x - 1);
             int y = (int)Random.Range(borderBottom.position.y + 1, borderTop.position.y - 1);
+            if ((Vector2)transform.position == new Vector2(x, y) || (snake2 != null && (Vector2)snake2.transform.position == new Vector2(x, y)))
+            {
+                i--;
+                continue;
+            }
             Instantiate(WallPrefab, new Vector2(x, y), Quaternion.identity);
             wall_coord_x.Insert(wall_count, x);
             wall_coord_y.Insert(wall_count, y);
@@ -182,8 +187,8 @@ public class Snake : MonoBehaviour
             FoodEaten(coll);
 
 
-            SpawnFood();
             SpawnWall();
+            SpawnFood();
             Debug.Log("The player has acquired food.");
         }
         else if(coll.gameObject.tag == "kill_trigger")

@@ -100,6 +100,11 @@ public class Snake_player2 : MonoBehaviour
         {
             int x = (int)Random.Range(borderLeft.position.x + 1, borderRight.position.x - 1);
             int y = (int)Random.Range(borderBottom.position.y + 1, borderTop.position.y - 1);
+            if ((Vector2)transform.position == new Vector2(x, y) || (Vector2)snake.transform.position == new Vector2(x, y))
+            {
+                i--;
+                continue;
+            }
             Instantiate(WallPrefab, new Vector2(x, y), Quaternion.identity);
             wall_coord_x.Insert(wall_count, x);
             wall_coord_y.Insert(wall_count, y);
@@ -153,8 +158,8 @@ public class Snake_player2 : MonoBehaviour
             snake.FoodEaten(coll);
 
 
-            snake.SpawnFood();
             SpawnWall();
+            snake.SpawnFood();
             Debug.Log("The player has acquired food.");
         }
         else if (coll.gameObject.tag == "kill_trigger")
